@@ -1,0 +1,30 @@
+using System.Runtime.Serialization;
+
+namespace PosServer.Model
+{
+    /// <summary>
+    /// The registration website's JSON reply: {"result":{"errorNo":0,"errorInfo":""},"data":...}.
+    /// </summary>
+    [DataContract]
+    public class TeturnTotal<T>
+    {
+        [DataMember]
+        public TeturnResult result { get; set; }
+
+        [DataMember]
+        public T data { get; set; }
+    }
+
+    [DataContract]
+    public class TeturnResult
+    {
+        /// <summary>
+        /// 0 is success; any other value is an error told by errorInfo.
+        /// </summary>
+        [DataMember]
+        public int errorNo { get; set; }
+
+        [DataMember]
+        public string errorInfo { get; set; }
+    }
+}

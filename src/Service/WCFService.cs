@@ -1,0 +1,55 @@
+using System;
+using System.ServiceModel;
+
+namespace PosServer.Service
+{
+    /// <summary>
+    /// Hosts the device service over basic HTTP on a port; a device reports itself through it.
+    /// </summary>
+    public class WCFService
+    {
+        public delegate void delegateDevice(string devId, string devName, string branchNo, string posId);
+
+        /// <summary>
+        /// Called for each device that reports itself; null ignores them.
+        /// </summary>
+        public static delegateDevice mOnDevcice;
+
+        /// <summary>
+        /// The running host, which FormMain.WcfClose closes.
+        /// </summary>
+        public static ServiceHost Host;
+
+        int _port;
+
+        public WCFService(int port)
+        {
+            _port = port;
+        }
+
+        public void Start()
+        {
+            Host = new ServiceHost(typeof(DeviceService), new Uri("http://localhost:" + _port + "/"));
+            Host.AddServiceEndpoint(typeof(IDeviceService), new BasicHttpBinding(), "");
+            Host.Open();
+        }
+    }
+
+    [ServiceContract]
+    public interface IDeviceService
+    {
+        [OperationContract]
+        void Report(string devId, string devName, string branchNo, string posId);
+    }
+
+    public class DeviceService : IDeviceService
+    {
+        public void Report(string devId, string devName, string branchNo, string posId)
+        {
+            if (WCFService.mOnDevcice != null)
+            {
+                WCFService.mOnDevcice(devId, devName, branchNo, posId);
+            }
+        }
+    }
+}
