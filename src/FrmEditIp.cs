@@ -148,6 +148,7 @@ namespace PosServer
                     
                     // Rows are handled in turn on the UI thread. Reg runs synchronously inside
                     // this loop, so the form blocks until every send finishes or times out.
+                    i = 0;
                     for (int j = 0; j < _dtConfig.Rows.Count; j++)
                     {
                         DataRow row = _dtConfig.Rows[j];
@@ -388,7 +389,7 @@ namespace PosServer
                         2.如果您做了端口映射（或VPN/花生壳等），请将外部端口和内部端口保持一致（监听和转发端口），均设置为{0}。
                         3.您可以用telnet命令自行测试IP和端口是否畅通，命令：
                          telnet {1} {0} 
-                        ", "", txtIp.Text);
+                        ", txtPort.Text.Trim(), txtIp.Text);
                     }
 
                     MessageBox.Show(nMsg);
