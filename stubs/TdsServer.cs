@@ -1,7 +1,6 @@
 // Stand-in for SQL Server (none can be had here): a TDS listener that System.Data.SqlClient logs
 // in to without encryption and that answers the batch "select @@spid as ID" with the session id
-// of its own connection, counted up from 51. Any other batch gets a TDS error. A client inside an
-// ambient transaction (Mono's ServiceHost.Open leaves one on its thread) first begins a transaction.
+// of its own connection, counted up from 51. Any other batch gets a TDS error.
 using System;
 using System.IO;
 using System.Net;
@@ -13,7 +12,7 @@ namespace PosServer.Stubs
 {
     public class TdsServer
     {
-        const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01, TransactionManager = 0x0E;
+        const byte PreLogin = 0x12, Login7 = 0x10, SqlBatch = 0x01;
 
         // VERSION at offset 11 (6 bytes), ENCRYPTION at 17 (1 byte), terminator; then the data:
         // version 15.0.2000, encryption not supported.
@@ -80,10 +79,6 @@ namespace PosServer.Stubs
                         {
                             Send(s, spid, Batch(data, spid));
                         }
-                        else if (type == TransactionManager)
-                        {
-                            Send(s, spid, Transaction(data, spid));
-                        }
                     }
                 }
                 catch (IOException)
@@ -149,29 +144,6 @@ namespace PosServer.Stubs
                 w.Write(1);
                 Done(w, 0x02, 0);
             }
-            return ms.ToArray();
-        }
-
-        /// <summary>
-        /// A transaction manager request: a begin (request type 5) gets a new transaction
-        /// descriptor; any other request is only acknowledged.
-        /// </summary>
-        static byte[] Transaction(byte[] data, int spid)
-        {
-            int headers = BitConverter.ToInt32(data, 0);
-            var ms = new MemoryStream();
-            var w = new BinaryWriter(ms);
-            if (BitConverter.ToInt16(data, headers) == 5)
-            {
-                // ENVCHANGE "begin transaction": the new 8-byte descriptor, no old one.
-                w.Write((byte)0xE3);
-                w.Write((short)11);
-                w.Write((byte)8);
-                w.Write((byte)8);
-                w.Write((long)spid);
-                w.Write((byte)0);
-            }
-            Done(w, 0, 0);
             return ms.ToArray();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.Transactions;
 
 namespace PosServer.Service
 {
@@ -32,6 +33,9 @@ namespace PosServer.Service
             Host = new ServiceHost(typeof(DeviceService), new Uri("http://localhost:" + _port + "/"));
             Host.AddServiceEndpoint(typeof(IDeviceService), new BasicHttpBinding(), "");
             Host.Open();
+            // Mono's ServiceHost.Open leaves an ambient transaction on this thread, which each
+            // SqlConnection opened on it afterwards would enlist in.
+            Transaction.Current = null;
         }
     }
 
