@@ -59,6 +59,12 @@ namespace PosServer
                 frm._dtConfig = ConfigBll.SelectAll();
                 frm.ShowDialog(this);
             }
+            // FrmEditIp has restarted the program: end this one, whose message loop Mono keeps
+            // running after Application.Restart from a dialog.
+            if (_exitNeed)
+            {
+                Environment.Exit(0);
+            }
         }
 
         private void btnResend_Click(object sender, EventArgs e)
