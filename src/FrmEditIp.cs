@@ -155,6 +155,7 @@ namespace PosServer
 
                         mod = new wxsfcfg();
                         mod.shop_user_id = row["shop_user_id"].ToString();
+                        mod.shop_pwd = row["shop_pwd"].ToString();
                         // Every row is switched to communicatetype "1" and persisted before its
                         // registration is built.
                         mod.communicatetype = "1";
@@ -184,7 +185,7 @@ namespace PosServer
                                 mod.db_name.Trim(), mod.db_uid.Trim(),
                                 AppContext.DESDecrypt(mod.db_pwd), mod.siss_prod_type);
                             //通过连接字符串打开连接
-                            SqlConnection conn = new SqlConnection(dbCon);
+                            using SqlConnection conn = new SqlConnection(dbCon);
                             // This connection's @@spid is handed to InitPos below.
                             conn.Open();
                             var cmd = new SqlCommand("select @@spid as ID", conn);
@@ -234,7 +235,7 @@ namespace PosServer
                                 string msg1 = "初始化IssO2O失败，需要在数据库那台电脑插入加密锁，然后重试。原因：" + str; ;
                                 GLog.WriteLog2(msg1);
                                 // For these three product types, a failed init deletes the shop's
-                                // configuration and returns, so the remaining rows are not
+                                // configuration and stops the loop, so the remaining rows are not
                                 // registered. Other types continue with the default dogNO.
                                 if (mod.siss_prod_type.ToLower().Trim() == "sxposv8"
                                     || mod.siss_prod_type.ToLower().Trim() == "issabmyv7"
@@ -242,7 +243,7 @@ namespace PosServer
                                 {
                                     ConfigBll.DelByUserId(mod.shop_user_id);
                                     MessageBox.Show(msg1);
-                                    return;
+                                    break;
                                 }
                             }
 
@@ -302,11 +303,14 @@ namespace PosServer
                         }
 
                         send_reg_data = Encoding.UTF8.GetBytes(encryptStr);
-                        // Stays disabled until Reg reports a failure or the last row has been
-                        // sent.
+                        // Stays disabled while the rows are sent. The end of the loop enables it
+                        // again.
                         btnChangePort.Enabled = false;
                         Reg();
                     }
+                    // No send is running any more, whichever row failed or stopped the loop.
+                    _regIng = false;
+                    btnChangePort.Enabled = true;
                 }
                 else
                 {
@@ -364,6 +368,7 @@ namespace PosServer
                 {
                     MessageBox.Show("切换ip 保存失败，请重试！原因：服务端消息为空！");
                     ConfigBll.DelByUserId(mod.shop_user_id);
+                    return;
                 }
 
                 GLog.WriteLog2(content);

@@ -77,14 +77,17 @@ namespace PosServer.Tests
             new WCFService(port).Start();
             AddShop("shopA", "estore10");
             AddShop("", "storev9");
+            AddShop("shopC", "storev9");
             using (var frm = EditIp("localhost", port.ToString()))
             using (var answerer = new Answerer(DialogResult.Yes))
             {
                 Click(frm, "btnChangePort");
-                Assert.Equal(new[] { "shopA", "" }, Site.Received.Select(r => r["shop_user_id"]));
+                Assert.Equal(new[] { "shopA", "", "shopC" }, Site.Received.Select(r => r["shop_user_id"]));
                 Assert.Equal("estore10", Site.Received[0]["siss_prod_type"]);
                 Assert.Equal("切换ip失败，请重试！网站消息：\n用户名为空", answerer.Texts.Last());
                 Assert.True(frm.Controls["btnChangePort"].Enabled);
+                frm.Close();
+                Assert.False(frm.Visible);
             }
         }
 

@@ -53,12 +53,16 @@ namespace PosServer.Tests
                 Assert.True(Listening(newPort));
                 var sent = Assert.Single(Site.Received);
                 Assert.Equal("shopA", sent["shop_user_id"]);
+                Assert.Equal("pw-shopA", sent["shop_pwd"]);
                 Assert.Equal(newPort.ToString(), sent["port"]);
                 Assert.Equal("00000000", sent["dog_no"]);
                 Assert.Equal("1", Cfg("shopA", "communicatetype"));
                 Assert.Null(Cfg("shopB", "communicatetype"));
                 Assert.Equal("", Cfg("shopC", "communicatetype"));
                 Assert.Contains("初始化IssO2O失败", answerer.Texts[1]);
+                Assert.True(frm.Controls["btnChangePort"].Enabled);
+                frm.Close();
+                Assert.False(frm.Visible);
             }
         }
 

@@ -74,7 +74,7 @@ namespace PosServer.Tests
         protected void AddShop(string userId, string prodType)
         {
             var dt = ConfigDal.Load();
-            dt.Rows.Add(userId, "", "", "auth-" + userId, "", "localhost", "pos", SqlPort.ToString(),
+            dt.Rows.Add(userId, "pw-" + userId, "", "auth-" + userId, "", "localhost", "pos", SqlPort.ToString(),
                 DESEncrypt.Encrypt("dbpw"), "sa", "", "", "", "", prodType, "1");
             ConfigDal.Save(dt);
         }
