@@ -373,20 +373,20 @@ namespace PosServer
 
                 GLog.WriteLog2(content);
                 DataContractJsonSerializer deserializer =
-                    new DataContractJsonSerializer(typeof(TeturnTotal<string>));
+                    new DataContractJsonSerializer(typeof(ReturnTotal<string>));
 
                 object objResponse;
                 using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(content)))
                 {
                     objResponse = deserializer.ReadObject(ms);
                 }
-                TeturnTotal<string> trettot = objResponse as TeturnTotal<string>;
+                ReturnTotal<string> retTotal = objResponse as ReturnTotal<string>;
                 // A non-zero errorNo leaves before i is incremented, so this row never counts
                 // toward the restart check.
-                if (trettot.result.errorNo != 0)
+                if (retTotal.result.errorNo != 0)
                 {
-                    string nMsg = "切换ip失败，请重试！网站消息：" + Environment.NewLine + trettot.result.errorInfo;
-                    if (trettot.result.errorInfo.Contains("Unable to connect to the remote server"))
+                    string nMsg = "切换ip失败，请重试！网站消息：" + Environment.NewLine + retTotal.result.errorInfo;
+                    if (retTotal.result.errorInfo.Contains("Unable to connect to the remote server"))
                     {
                         nMsg += Environment.NewLine + string.Format(@" 
                         如果是IP和端口问题，请参考以下建议：

@@ -137,18 +137,18 @@ namespace PosServer
                 string content = strRes;
                 GLog.WriteLog2(content);
                 DataContractJsonSerializer deserializer =
-                    new DataContractJsonSerializer(typeof(TeturnTotal<string>));
+                    new DataContractJsonSerializer(typeof(ReturnTotal<string>));
 
                 object objResponse;
                 using (MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(content)))
                 {
                     objResponse = deserializer.ReadObject(ms);
                 }
-                TeturnTotal<string> trettot = objResponse as TeturnTotal<string>;
+                ReturnTotal<string> retTotal = objResponse as ReturnTotal<string>;
                 // On failure the dialog stays open, so the password can be retried.
-                if (trettot.result.errorNo != 0)
+                if (retTotal.result.errorNo != 0)
                 {
-                    MessageBox.Show("注册失败，请重试！原因：" + trettot.result.errorInfo);
+                    MessageBox.Show("注册失败，请重试！原因：" + retTotal.result.errorInfo);
                     return;
                 }
 

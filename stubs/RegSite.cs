@@ -1,6 +1,6 @@
 // Stand-in for the registration website (it can't be had here). It takes the registration that
 // the dialogs post, decrypts it with the program's own DESEncrypt, reads the record and answers
-// the JSON reply that TeturnTotal<string> reads: errorNo 0 when the record names a shop user and
+// the JSON reply that ReturnTotal<string> reads: errorNo 0 when the record names a shop user and
 // its address and port accept a TCP connection, else a non-zero errorNo with the reason.
 using PosServer.Model;
 using System;
@@ -54,7 +54,7 @@ namespace PosServer.Stubs
 
         void Answer(HttpListenerContext ctx)
         {
-            var reply = new TeturnTotal<string> { result = new TeturnResult { errorInfo = "" } };
+            var reply = new ReturnTotal<string> { result = new ReturnResult { errorInfo = "" } };
             try
             {
                 string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
@@ -80,11 +80,11 @@ namespace PosServer.Stubs
                 reply.result.errorNo = 3;
                 reply.result.errorInfo = "注册数据无法读取：" + ex.Message;
             }
-            new DataContractJsonSerializer(typeof(TeturnTotal<string>)).WriteObject(ctx.Response.OutputStream, reply);
+            new DataContractJsonSerializer(typeof(ReturnTotal<string>)).WriteObject(ctx.Response.OutputStream, reply);
             ctx.Response.Close();
         }
 
-        static void ConnectBack(string ip, string port, TeturnResult result)
+        static void ConnectBack(string ip, string port, ReturnResult result)
         {
             try
             {

@@ -6,17 +6,17 @@ namespace PosServer.Model
     /// The registration website's JSON reply: {"result":{"errorNo":0,"errorInfo":""},"data":...}.
     /// </summary>
     [DataContract]
-    public class TeturnTotal<T>
+    public class ReturnTotal<T>
     {
         [DataMember]
-        public TeturnResult result { get; set; }
+        public ReturnResult result { get; set; }
 
         [DataMember]
         public T data { get; set; }
     }
 
     [DataContract]
-    public class TeturnResult
+    public class ReturnResult
     {
         /// <summary>
         /// 0 is success; any other value is an error told by errorInfo.
