@@ -141,7 +141,7 @@ namespace PosServer
                        // The old host is closed before a new one is started on _port.
                        FormMain.WcfClose();
                         //重新打开WCF
-                        WCFService.mOnDevcice = new WCFService.delegateDevice(onDevice);
+                        WCFService.mOnDevice = new WCFService.delegateDevice(onDevice);
                         mWCFService = new WCFService(_port);
                         mWCFService.Start();
                     }

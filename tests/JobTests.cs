@@ -93,7 +93,7 @@ namespace PosServer.Tests
         {
             int port = FreePort();
             var got = new List<string>();
-            WCFService.mOnDevcice = (devId, devName, branchNo, posId) => got.Add(devId + devName + branchNo + posId);
+            WCFService.mOnDevice = (devId, devName, branchNo, posId) => got.Add(devId + devName + branchNo + posId);
             new WCFService(port).Start();
             var factory = new ChannelFactory<IDeviceService>(new BasicHttpBinding(), "http://localhost:" + port + "/");
             factory.CreateChannel().Report("d", "n", "b", "p");

@@ -14,7 +14,7 @@ namespace PosServer.Service
         /// <summary>
         /// Called for each device that reports itself; null ignores them.
         /// </summary>
-        public static delegateDevice mOnDevcice;
+        public static delegateDevice mOnDevice;
 
         /// <summary>
         /// The running host, which FormMain.WcfClose closes.
@@ -50,9 +50,9 @@ namespace PosServer.Service
     {
         public void Report(string devId, string devName, string branchNo, string posId)
         {
-            if (WCFService.mOnDevcice != null)
+            if (WCFService.mOnDevice != null)
             {
-                WCFService.mOnDevcice(devId, devName, branchNo, posId);
+                WCFService.mOnDevice(devId, devName, branchNo, posId);
             }
         }
     }
