@@ -18,13 +18,13 @@ namespace PosServer
     {
         private WCFService mWCFService;
 
-        FormMain _form1;
+        FormMain _formMain;
         wxsfcfg mod;
         /// <summary>
-        /// i counts the Reg calls that reached the end for this change. It is compared with the row
+        /// Counts the Reg calls that reached the end for this change. It is compared with the row
         /// count of _dtConfig to decide when to restart.
         /// </summary>
-        int i, j;
+        int _regCount;
         /// <summary>
         /// Encrypted registration body for the row being sent. The click handler fills it right
         /// before each Reg call.
@@ -48,7 +48,7 @@ namespace PosServer
 
         public FrmEditIp(FormMain form):this()
         {
-            _form1 = form;
+            _formMain = form;
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace PosServer
                     
                     // Rows are handled in turn on the UI thread. Reg runs synchronously inside
                     // this loop, so the form blocks until every send finishes or times out.
-                    i = 0;
+                    _regCount = 0;
                     for (int j = 0; j < _dtConfig.Rows.Count; j++)
                     {
                         DataRow row = _dtConfig.Rows[j];
@@ -381,7 +381,7 @@ namespace PosServer
                     objResponse = deserializer.ReadObject(ms);
                 }
                 ReturnTotal<string> retTotal = objResponse as ReturnTotal<string>;
-                // A non-zero errorNo leaves before i is incremented, so this row never counts
+                // A non-zero errorNo leaves before _regCount is incremented, so this row never counts
                 // toward the restart check.
                 if (retTotal.result.errorNo != 0)
                 {
@@ -411,10 +411,10 @@ namespace PosServer
                 MessageBox.Show("切换ip 保存失败，请重试！原因：" + ex.Message);
             }
 
-            i++;
+            _regCount++;
             // The restart fires only when this is the last row and this send succeeded. Earlier
             // rows' results are not checked here.
-            if (i == _dtConfig.Rows.Count)
+            if (_regCount == _dtConfig.Rows.Count)
             {
                 _regIng = false;
                 btnChangePort.Enabled = true;
