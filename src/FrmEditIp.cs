@@ -276,11 +276,10 @@ namespace PosServer
                         }
                         #endregion
 
-                        string regData = string.Empty;
                         // Address and port come from the text boxes, so the registration carries
                         // the new values. With communicatetype fixed at "1" above, the last
                         // argument is always "1".
-                        regData = BLL.BLL.GetRegData(mod.shop_user_id, mod.shop_pwd, mod.auth_code,
+                        string regData = BLL.BLL.GetRegData(mod.shop_user_id, mod.shop_pwd, mod.auth_code,
                             txtIp.Text.Trim(), txtPort.Text.Trim(), dogNO, mod.siss_prod_type, mod.siss_prod_type,
                             mod.db_ip, mod.db_name, mod.db_uid, mod.db_pwd, GetAppVer(),
                             mod.communicatetype == "" ? "0" : "1");
@@ -352,12 +351,11 @@ namespace PosServer
                 }
 
                 HttpWebResponse resp = req.GetResponse() as HttpWebResponse;
-                string strRes = string.Empty;
+                string content = string.Empty;
                 using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
                 {
-                    strRes = sr.ReadToEnd();
+                    content = sr.ReadToEnd();
                 }
-                string content = strRes;
                 GLog.WriteLog2("切换ip Reg() 收到数据");
                 if (AppContext.IsDebug)
                 {

@@ -84,8 +84,7 @@ namespace PosServer
                 }
 
                 string dataSource = BLL.BLL.GetDataSource(db_ip, db_inst, db_port);
-                string dogNO = "00000000";
-                dogNO = DogHelper.GetDogNo(siss_prod_type,
+                string dogNO = DogHelper.GetDogNo(siss_prod_type,
                     dataSource, db_name, db_uid, db_pwd);
 
                 // Fallback name used when appCodeDt has no row whose key matches siss_prod_type.
@@ -97,10 +96,9 @@ namespace PosServer
                     prodTypeName = SIString.TryStr(r1[0]["name"]);
                 }
 
-                string regData = string.Empty;
                 // The product name goes where FrmEditIp passes siss_prod_type. The database fields
                 // are sent empty.
-                regData = BLL.BLL.GetRegData(UserId, this.txtShopPwd.Text.Trim(), auth_code,
+                string regData = BLL.BLL.GetRegData(UserId, this.txtShopPwd.Text.Trim(), auth_code,
                     MyIp, MyPort, dogNO, prodTypeName, "", "", "", "", "", "", "");
 
                 string encryptStr = DESEncrypt.Encrypt(regData); //加密
@@ -129,12 +127,11 @@ namespace PosServer
                 }
 
                 HttpWebResponse resp = req.GetResponse() as HttpWebResponse;
-                string strRes = string.Empty;
+                string content = string.Empty;
                 using (StreamReader sr = new StreamReader(resp.GetResponseStream()))
                 {
-                    strRes = sr.ReadToEnd();
+                    content = sr.ReadToEnd();
                 }
-                string content = strRes;
                 GLog.WriteLog2(content);
                 DataContractJsonSerializer deserializer =
                     new DataContractJsonSerializer(typeof(ReturnTotal<string>));
