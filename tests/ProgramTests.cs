@@ -8,9 +8,9 @@ using Xunit;
 namespace PosServer.Tests
 {
     /// <summary>
-    /// One test a job of JOBS.md, through the program's own forms and classes.
+    /// One test for each thing the program does, through its own forms and classes.
     /// </summary>
-    public class JobTests : TestKit
+    public class ProgramTests : TestKit
     {
         [Fact]
         public void StartHostsServiceListsConfigsAndOpensBothDialogs()
